@@ -1,0 +1,44 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UniRx;
+using UniRx.Triggers;
+using Zenject;
+
+/// <summary>
+/// On and off are two separate buttons. A click hides the clicked button and shows its partner.
+/// Nothing here sets which one shows at start.
+/// </summary>
+public abstract class ToggleNode : MonoBehaviour
+{
+    [SerializeField] private Button _offButton;
+    [SerializeField] private Button _onButton;
+
+    private void Start()
+    {
+        // オフ->オン
+        _offButton.OnClickAsObservable()
+            .Subscribe(_ =>
+            {
+                _offButton.gameObject.SetActive(false);
+                _onButton.gameObject.SetActive(true);
+
+                // The hook runs after the swap, with true meaning switched on.
+                OnToggleChanged(true);
+            })
+            .AddTo(gameObject);
+
+        // オン->オフ
+        _onButton.OnClickAsObservable()
+            .Subscribe(_ =>
+            {
+                _onButton.gameObject.SetActive(false);
+                _offButton.gameObject.SetActive(true);
+
+                OnToggleChanged(false);
+            })
+            .AddTo(gameObject);
+
+    }
+
+    protected abstract void OnToggleChanged(bool value);
+}

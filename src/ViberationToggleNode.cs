@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UniRx;
+using UniRx.Triggers;
+using Zenject;
+
+public class ViberationToggleNode : ToggleNode
+{
+    [Inject] SePlayer _sePlayer;
+    [Inject] VibrationManager _vibrationManager;
+
+    protected override void OnToggleChanged(bool value)
+    {
+        // This is saved before the feedback calls, so anything they read sees the new value.
+        SaveData.EnableVibration = value;
+
+        _sePlayer.PlayClickSound();
+        _vibrationManager.TriggerSelection();
+    }
+}
