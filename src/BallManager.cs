@@ -5,6 +5,7 @@ using System.Linq;
 using Balls;
 using Config;
 using DG.Tweening;
+using DG.Tweening.Core.Easing;
 using Shop.Paddle;
 using Sirenix.OdinInspector;
 using UnityEngine;

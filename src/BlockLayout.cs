@@ -1,6 +1,5 @@
 using UniRx;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Zenject;
 using Sirenix.OdinInspector;
 using UnityModule;

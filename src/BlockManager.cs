@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UniRx;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Zenject;
 using Sirenix.OdinInspector;
 using UnityModule;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UniRx;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Zenject;
 using System.Numerics;
 using Sirenix.OdinInspector;

@@ -92,7 +92,7 @@ public class GetStockDialogPresenter : MonoBehaviour
                 _wallet.AddAwayBonus(AwayBonus, 1);
                 AwayBonus = 0;
             } else {
-                _wallet.StockToCoin(n: 1);
+                _wallet.StockToCoin(multi: 1);
             }
             Hide();
         }).AddTo(gameObject);
@@ -118,7 +118,7 @@ public class GetStockDialogPresenter : MonoBehaviour
                         AwayBonus = 0;
                         Hide();
                     } else {
-                        _wallet.StockToCoin(n: 5);
+                        _wallet.StockToCoin(multi: 5);
                         Hide();
                     }
                     approv.Dispose();
@@ -133,7 +133,7 @@ public class GetStockDialogPresenter : MonoBehaviour
                     AwayBonus = 0;
                     Hide();
                 } else {
-                    _wallet.StockToCoin(n: 1);
+                    _wallet.StockToCoin(multi: 1);
                     Hide();
                 }
             }

@@ -3,6 +3,7 @@ using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using DG.Tweening.Core.Easing;
 using Zenject;
 
 /// <summary>
