@@ -116,18 +116,24 @@ public class JobTests : GameTest
     public void AwayBonusCountsUpAndIsPaid()
     {
         SaveData.Level = 6;
-        naichilab.EncryptedPlayerPrefs.SaveString("LastUpdated", DateTime.Now.AddSeconds(-600).ToString());
+        naichilab.EncryptedPlayerPrefs.SaveString("LastUpdated", DateTime.Now.AddSeconds(-30).ToString());
 
         var screen = Start();
         Assert.Contains("Canvas/StockDialog/AwayText: While you were away", screen);
         Assert.DoesNotContain("Canvas/StockDialog/Close", screen);
+        Assert.Contains("Canvas/StockDialog/AwayBonus: 0", screen);
 
-        var bonus = 600 * BlockLife.Get(6) / 300;
         screen = Run("wait 1");
-        Assert.Contains($"Canvas/StockDialog/AwayBonus: {bonus}", screen);
-
+        Assert.Contains("Canvas/StockDialog/AwayBonus: 4", screen);
         screen = Run("click Canvas/StockDialog/Collect");
-        Assert.Contains($"Canvas/Header/Coin: {10 + bonus}", screen);
+        Assert.Contains("Canvas/Header/Coin: 14", screen);
+
+        Run("pause");
+        naichilab.EncryptedPlayerPrefs.SaveString("LastUpdated", DateTime.Now.AddSeconds(-60).ToString());
+        Assert.Contains("Canvas/StockDialog/AwayBonus", Run("resume", "wait 0.5"));
+        screen = Run("pause");
+        Assert.Contains("Canvas/Header/Coin: 22", screen);
+        Assert.DoesNotContain("Canvas/StockDialog", screen);
     }
 
     [Fact]
