@@ -148,12 +148,7 @@ public class GameManager : MonoBehaviour
         var now = DateTime.Now;
         var blockLife = BlockLife.Get(_levelManager.Level.Value);
 
-        // Only time of day is compared, so an absence crossing midnight gives a negative or short
-        // difference, and whole days are ignored.
-        float lastUpdatedSec = lastUpdated.Hour * 60 * 60 + lastUpdated.Minute * 60 + lastUpdated.Second;
-        float nowSec = now.Hour * 60 * 60 + now.Minute * 60 + now.Second;
-
-        var diffSec = nowSec - lastUpdatedSec;
+        var diffSec = (float)(now - lastUpdated).TotalSeconds;
 
         // One block strength per 300 seconds away; e.g. 600 seconds at strength 20 gives 40.
         var bonus = diffSec * blockLife / 300;

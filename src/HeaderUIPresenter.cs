@@ -49,8 +49,8 @@ public class HeaderUIPresenter : MonoBehaviour
         _levelManager.Level.Subscribe(lv => _levelText.text = lv.ToString()).AddTo(gameObject);
         _wallet.Coin.Subscribe(coin => _coinText.text = coin.ToReadableString()).AddTo(gameObject);
         _wallet.Gem.Subscribe(gem => _gemText.text = gem.ToString()).AddTo(gameObject);
-        // DamageRatio is treated as remaining life, so the slider fills as blocks lose life.
-        _blockManager.DamageRatio.Subscribe(remainLife => _damageSlider.value = 1 - remainLife).AddTo(gameObject);
+        // The slider fills as blocks lose life.
+        _blockManager.DamageRatio.Subscribe(damageRatio => _damageSlider.value = damageRatio).AddTo(gameObject);
         // Assumes LevelTimeLimit is nonzero; a full timer shows 1 and reaches 0 at time up.
         _levelManager.RemainTime.Subscribe(remainTime => _timeSlider.value = remainTime / _config.LevelTimeLimit).AddTo(gameObject);
         _wallet.Stock.Subscribe(stock => _stockText.text = stock.ToReadableString()).AddTo(gameObject);

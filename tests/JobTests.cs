@@ -1,5 +1,6 @@
 // One test a job (../shared/PLAN.md section 2), each run from the start with typed commands.
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -47,15 +48,18 @@ public class JobTests : GameTest
     public void OwnedBallsAreFiredAndHitBricksForStock()
     {
         SaveData.BallQty("Normal", 1);
-        SaveData.Level = 30;
+        SaveData.Level = 4;
         Start();
 
         var screen = Run("wait 0.5");
         Assert.Contains("1 balls in flight", screen);
 
-        Run("wait 10");
+        Run("wait 8");
+        var blocks = Engine.SceneObjects().Select(g => g.GetComponent<Block>()).Where(b => b != null).ToList();
+        var damage = blocks.Sum(b => b.MaxLife - b.Life) / blocks.Sum(b => b.MaxLife);
+        Assert.InRange(damage, 0.1, 0.9);
+        Assert.Equal(damage, Get<UnityEngine.UI.Slider>("Canvas/Header/DamageSlider").value, 4);
         Assert.True(Get<Wallet>("Managers/Wallet").Stock.Value > 0);
-        Assert.Contains(Engine.SceneObjects(), g => g.GetComponent<Block>() is Block b && b.Life < b.MaxLife);
     }
 
     [Fact]
@@ -116,23 +120,24 @@ public class JobTests : GameTest
     public void AwayBonusCountsUpAndIsPaid()
     {
         SaveData.Level = 6;
-        naichilab.EncryptedPlayerPrefs.SaveString("LastUpdated", DateTime.Now.AddSeconds(-30).ToString());
+        naichilab.EncryptedPlayerPrefs.SaveString("LastUpdated", DateTime.Now.AddDays(-1).AddSeconds(-30).ToString());
 
         var screen = Start();
         Assert.Contains("Canvas/StockDialog/AwayText: While you were away", screen);
         Assert.DoesNotContain("Canvas/StockDialog/Close", screen);
-        Assert.Contains("Canvas/StockDialog/AwayBonus: 0", screen);
+        Assert.DoesNotContain("Canvas/StockDialog/AwayBonus: 11.5K", screen);
 
         screen = Run("wait 1");
-        Assert.Contains("Canvas/StockDialog/AwayBonus: 4", screen);
+        Assert.Contains("Canvas/StockDialog/AwayBonus: 11.5K", screen);
         screen = Run("click Canvas/StockDialog/Collect");
-        Assert.Contains("Canvas/Header/Coin: 14", screen);
+        Assert.Contains("Canvas/Header/Coin: 11.5K", screen);
 
         Run("pause");
+        var coins = SaveData.Coin;
         naichilab.EncryptedPlayerPrefs.SaveString("LastUpdated", DateTime.Now.AddSeconds(-60).ToString());
         Assert.Contains("Canvas/StockDialog/AwayBonus", Run("resume", "wait 0.5"));
         screen = Run("pause");
-        Assert.Contains("Canvas/Header/Coin: 22", screen);
+        Assert.InRange(SaveData.Coin - coins, 8, 8.2);
         Assert.DoesNotContain("Canvas/StockDialog", screen);
     }
 
