@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
     {
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), $"prefs-{Guid.NewGuid()}.json");
         Application.platform = RuntimePlatform.Android;
+        Input.SetTouch(null);
         UnityEngine.Random.InitState(3);
         Console.SetOut(_out);
         Console.SetError(_log);
