@@ -179,16 +179,39 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void BoostsTripleTheShotsAndTheStock()
+    public void BoostsTripleShotsSpeedUpBallsAndShotsAndTripleStock()
     {
+        SaveData.Coin = 20;
         SaveData.Level = 30;
         Start();
-        Run("click Canvas/BoostPanel/Triple/Button", "click Canvas/BoostPanel/Money/Button", "wait 3.1");
-        Assert.Contains("3 balls in flight", Run("click Canvas/Tabs/tab2_ball", "click Canvas/BallPanel/BallNode(Clone)[0]/UpgradeButton", "wait 0.1"));
+        Run("click Canvas/BoostPanel/Triple/Button", "click Canvas/BoostPanel/Money/Button", "click Canvas/BoostPanel/Rapid/Button",
+            "click Canvas/BoostPanel/Speed/Button", "wait 3.1", "click Canvas/Tabs/tab2_ball");
+        var screen = Run("click Canvas/BallPanel/BallNode(Clone)[0]/UpgradeButton", "click Canvas/BallPanel/BallNode(Clone)[0]/UpgradeButton", "wait 0.1");
 
-        Run("wait 10");
+        Assert.Contains("3 balls in flight", screen);
+        Assert.All(Engine.SceneObjects().Where(g => g.GetComponent<Ball>() != null),
+            b => Assert.Equal(0.7f, b.GetComponent<Rigidbody2D>().velocity.magnitude, 3));
+        Run("wait 3");
+        Assert.Equal(2, Status("Normal").UsedInLevel.Value);
+
+        Run("wait 7");
         var stock = Get<Wallet>("Managers/Wallet").Stock.Value;
         Assert.True(stock > 0 && stock % 3 == 0);
+    }
+
+    [Fact]
+    public void EachOwnedBallIsFiredOncePerLevelLaterMastersFirst()
+    {
+        SaveData.BallQty("Normal", 1);
+        SaveData.BallQty("Heavy", 1);
+        SaveData.Level = 40;
+        Start();
+        Run("wait 1");
+        Assert.Equal((0, 1), (Status("Normal").UsedInLevel.Value, Status("Heavy").UsedInLevel.Value));
+
+        Run("wait 8");
+        Assert.Equal(1, Status("Normal").UsedInLevel.Value);
+        Assert.Null(Get<BallStock>("Managers/BallStock").NextBall());
     }
 
     [Fact]
