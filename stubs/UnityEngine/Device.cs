@@ -107,7 +107,6 @@ namespace UnityEngine
         static Dictionary<string, string> Read() =>
             File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new();
 
-        public static bool HasKey(string key) => Read().ContainsKey(key);
         public static string GetString(string key, string defaultValue = "") => Read().TryGetValue(key, out var v) ? v : defaultValue;
 
         public static void SetString(string key, string value)
@@ -118,7 +117,6 @@ namespace UnityEngine
         }
 
         public static void DeleteAll() => File.Delete(FilePath);
-        public static void Save() { }
     }
 
     public class Sprite : Object { }

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => a * d;
         public static Vector2 operator /(Vector2 a, float d) => new(a.x / d, a.y / d);
@@ -28,7 +27,6 @@ namespace UnityEngine
         public bool Equals(Vector2 o) => x == o.x && y == o.y;
         public override bool Equals(object o) => o is Vector2 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3 : IEquatable<Vector3>
@@ -54,7 +52,6 @@ namespace UnityEngine
         public bool Equals(Vector3 o) => x == o.x && y == o.y && z == o.z;
         public override bool Equals(object o) => o is Vector3 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public struct Vector2Int
@@ -69,13 +66,6 @@ namespace UnityEngine
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity => new(0, 0, 0, 1);
-
-        /// <summary>A turn about the z axis, the only one a 2D game uses.</summary>
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            var half = z * MathF.PI / 360f;
-            return new Quaternion(0, 0, MathF.Sin(half), MathF.Cos(half));
-        }
 
         public static Quaternion Inverse(Quaternion q) => new(-q.x, -q.y, -q.z, q.w);
 
@@ -99,7 +89,6 @@ namespace UnityEngine
 
         public static Color white => new(1, 1, 1);
         public static Color clear => new(0, 0, 0, 0);
-        public override string ToString() => $"RGBA({r:0.00}, {g:0.00}, {b:0.00}, {a:0.00})";
     }
 
     public struct Rect

@@ -46,7 +46,6 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go) Engine.DestroyLater(go);
-            else if (obj is Component c) c.gameObject._components.Remove(c);
         }
     }
 
@@ -69,7 +68,6 @@ namespace UnityEngine
             Engine.Register(this);
         }
 
-        public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         /// <summary>In the scene: not a prefab asset, nor under one, and not destroyed.</summary>
@@ -135,10 +133,8 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.CompareTag(t);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
