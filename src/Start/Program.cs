@@ -36,6 +36,8 @@ public static class Program
         {
             Console.WriteLine(Execute(line));
         }
+        // A phone sends the app to the background before it is closed.
+        Pause(true);
     }
 
     /// <summary>Runs one command and returns the screen after it, led by any complaint.</summary>
