@@ -63,8 +63,7 @@ public static class Program
     static string Wait(string seconds)
     {
         if (!float.TryParse(seconds, NumberStyles.Float, CultureInfo.InvariantCulture, out var s)) return $"not a number of seconds: {seconds}";
-        Engine.Frame();
-        Engine.RunSeconds(s - Engine.FrameTime);
+        Engine.RunSeconds(Math.Max(s, Engine.FrameTime));
         return null;
     }
 

@@ -245,9 +245,9 @@ namespace UnityEngine
         public static GameObject Copy(GameObject source, Transform parent)
         {
             var map = new Dictionary<Object, Object>();
-            var root = CopyTree(source, parent, map);
+            var root = Engine.Quietly(() => CopyTree(source, parent, map));
             root.name = source.name + "(Clone)";
-            foreach (var (from, to) in map.ToList())
+            foreach (var (from, to) in map)
                 if (from is Component fc && !(from is Transform)) CopyFields(fc, (Component)to, map);
             if (Engine.Started && root.InScene && root.activeInHierarchy) Engine.AwakeTree(root);
             return root;
@@ -255,7 +255,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = Engine.Quietly(() => new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes));
+            var go = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go.tag = source.tag;
             go._activeSelf = source._activeSelf;
             go.transform.SetParent(parent);
@@ -265,7 +265,7 @@ namespace UnityEngine
             map[source] = go;
             map[st] = t;
             foreach (var c in source._components.Where(c => !(c is Transform)))
-                map[c] = Engine.Quietly(() => go.AddComponent(c.GetType()));
+                map[c] = go.AddComponent(c.GetType());
             foreach (var child in st._children) CopyTree(child.gameObject, t, map);
             return go;
         }
