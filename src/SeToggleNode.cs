@@ -9,6 +9,8 @@ public class SeToggleNode : ToggleNode
     [Inject] SePlayer _sePlayer;
     [Inject] VibrationManager _vibrationManager;
 
+    protected override bool IsOn => SaveData.EnableSE;
+
     protected override void OnToggleChanged(bool value)
     {
         // This is saved before the click sound, so switching SE on plays it and switching it off

@@ -6,7 +6,6 @@ using Zenject;
 
 /// <summary>
 /// On and off are two separate buttons. A click hides the clicked button and shows its partner.
-/// Nothing here sets which one shows at start.
 /// </summary>
 public abstract class ToggleNode : MonoBehaviour
 {
@@ -15,6 +14,9 @@ public abstract class ToggleNode : MonoBehaviour
 
     private void Start()
     {
+        _onButton.gameObject.SetActive(IsOn);
+        _offButton.gameObject.SetActive(!IsOn);
+
         // オフ->オン
         _offButton.OnClickAsObservable()
             .Subscribe(_ =>
@@ -39,6 +41,8 @@ public abstract class ToggleNode : MonoBehaviour
             .AddTo(gameObject);
 
     }
+
+    protected abstract bool IsOn { get; }
 
     protected abstract void OnToggleChanged(bool value);
 }

@@ -193,6 +193,12 @@ public class JobTests : GameTest
         Run("click Canvas/SettingsPanel/Sound/Off");
         Assert.True(SaveData.EnableSE);
         Assert.Contains("(sound) button", Printed());
+
+        Run("click Canvas/SettingsPanel/Sound/On");
+        Start();
+        screen = Run("click Canvas/Tabs/tab4_settings");
+        Assert.Contains("Canvas/SettingsPanel/Sound/Off [button]", screen);
+        Assert.Contains("Canvas/SettingsPanel/Vibration/Off [button]", screen);
     }
 
     [Fact]
