@@ -199,6 +199,7 @@ public class JobTests : GameTest
         screen = Run("click Canvas/Tabs/tab4_settings");
         Assert.Contains("Canvas/SettingsPanel/Sound/Off [button]", screen);
         Assert.Contains("Canvas/SettingsPanel/Vibration/Off [button]", screen);
+        Assert.DoesNotContain("/On [button]", screen);
     }
 
     [Fact]
