@@ -146,18 +146,14 @@ public static class Program
         if (slider != null) lines.Add($"{path}: {slider.value:0.00}");
         var button = go.GetComponent<Button>();
         if (button != null) lines.Add($"{path} [button{(button.interactable ? "" : ", disabled")}]");
-        for (var i = 0; i < go.transform.childCount; i++)
-        {
-            var child = go.transform.GetChild(i).gameObject;
-            Show(child, path + "/" + Segment(child), lines);
-        }
+        foreach (var child in Children(go.transform)) Show(child, path + "/" + Segment(child), lines);
     }
 
     static List<GameObject> Roots() => Engine.SceneObjects().Where(g => g.transform.parent == null).ToList();
 
-    static List<GameObject> Siblings(GameObject go) => go.transform.parent == null
-        ? Roots()
-        : Enumerable.Range(0, go.transform.parent.childCount).Select(i => go.transform.parent.GetChild(i).gameObject).ToList();
+    static List<GameObject> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).ToList();
+
+    static List<GameObject> Siblings(GameObject go) => go.transform.parent == null ? Roots() : Children(go.transform.parent);
 
     /// <summary>The object's name in a path, with its index among siblings of the same name, e.g. BallNode(Clone)[1].</summary>
     static string Segment(GameObject go)
@@ -175,7 +171,7 @@ public static class Program
         {
             go = found.FirstOrDefault(g => g.activeInHierarchy && Segment(g) == segment);
             if (go == null) return null;
-            found = Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).ToList();
+            found = Children(go.transform);
         }
         return go;
     }
