@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Rewarded ads for the game: on iPhone through AdsManagerIos (AppLovin), elsewhere through
-/// NullAdsManager. Both fire RewardApproved when an ad's reward is granted.
+/// NullAdsManager. Both fire RewardApproved when an ad's reward is granted; AdsManagerIos fires
+/// RewardedAdsHidden when an ad closes, rewarded or not.
 /// </summary>
 public class AdsManager : MonoBehaviour, IAdsManager
 {
@@ -11,6 +12,8 @@ public class AdsManager : MonoBehaviour, IAdsManager
     string _appLovinSdkKey;
 
     public readonly Subject<Unit> RewardApproved = new Subject<Unit>();
+
+    public readonly Subject<Unit> RewardedAdsHidden = new Subject<Unit>();
 
     IAdsManager _ads;
 

@@ -54,6 +54,7 @@ public class AdsManagerIos : MonoBehaviour, IAdsManager
             // Load the next rewarded ad once this one closes, so IsRewardedAdsReady can become
             // true again.
             AppLovin.LoadRewardedInterstitial();
+            _adsManager.RewardedAdsHidden.OnNext(Unit.Default);
         }
     }
 }

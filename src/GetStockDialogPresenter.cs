@@ -103,10 +103,11 @@ public class GetStockDialogPresenter : MonoBehaviour
             // Readiness is checked again at click time; if the ad is no longer ready, the click
             // pays the 1x reward instead.
             if (_adsManager.IsRewardedAdsReady) {
-                // The reward subscription is disposed after its first callback, so each ad pays
-                // only once even though RewardApproved is shared.
+                // The reward subscription is disposed after its first callback or when the ad
+                // closes, so each ad pays only once, and only here, even though RewardApproved is
+                // shared.
                 var approv = new SingleAssignmentDisposable();
-                approv.Disposable = _adsManager.RewardApproved.Subscribe(__ => {
+                approv.Disposable = _adsManager.RewardApproved.TakeUntil(_adsManager.RewardedAdsHidden).Subscribe(__ => {
                     Debug.Log("GetStockDialogPresenter Callback from AdsManager");
                     // Analytics only fire when the reward button was shown at Show time, keeping
                     // offer, start and complete counts matched.

@@ -25,12 +25,16 @@ public class LevelManager : MonoBehaviour
     FloatReactiveProperty _remainTime = new FloatReactiveProperty(0);
 
     /// <summary>
-    /// Each access builds a new read-only wrapper, so callers should keep the result rather than
-    /// re-read it.
+    /// Level and TimerEnabled build their read-only wrapper on first access and return the same one
+    /// later, so callers may re-read them every frame. RemainTime builds a new one on each access,
+    /// so its Value is current even while _remainTime is still notifying; callers should keep the
+    /// result rather than re-read it.
     /// </summary>
-    public ReadOnlyReactiveProperty<int> Level => _level.ToReadOnlyReactiveProperty();
-    public ReadOnlyReactiveProperty<bool> TimerEnabled => _timerEnabled.ToReadOnlyReactiveProperty();
+    public ReadOnlyReactiveProperty<int> Level => _levelReadOnly ??= _level.ToReadOnlyReactiveProperty();
+    public ReadOnlyReactiveProperty<bool> TimerEnabled => _timerEnabledReadOnly ??= _timerEnabled.ToReadOnlyReactiveProperty();
     public ReadOnlyReactiveProperty<float> RemainTime => _remainTime.ToReadOnlyReactiveProperty();
+    ReadOnlyReactiveProperty<int> _levelReadOnly;
+    ReadOnlyReactiveProperty<bool> _timerEnabledReadOnly;
     /// <summary>
     /// Emits only when the time-up state flips, not on every tick.
     /// </summary>

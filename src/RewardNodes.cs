@@ -57,8 +57,10 @@ public abstract class RewardNode : MonoBehaviour
                 var disposable = new SingleAssignmentDisposable();
 
                 // One-shot subscription that disposes itself after the first approval, so one ad
-                // grants this boost once. AddTo drops it if the object is destroyed first.
+                // grants this boost once, and that ends when the ad closes, so no later ad grants
+                // it. AddTo drops it if the object is destroyed first.
                 disposable.Disposable = _adsManager.RewardApproved
+                    .TakeUntil(_adsManager.RewardedAdsHidden)
                     .Subscribe(__ =>
                     {
                         Debug.Log("RewardNode Callback from AdsManager");

@@ -14,17 +14,21 @@ public class Wallet : MonoBehaviour
     [ShowInInspector]
     private readonly DoubleReactiveProperty _coin = new DoubleReactiveProperty(0);
     /// <summary>
-    /// Each get creates a new read-only wrapper over _coin, and the same goes for Gem and Stock.
+    /// The first get creates a read-only wrapper over _coin and later gets return the same one, and
+    /// the same goes for Gem and Stock.
     /// </summary>
-    public ReadOnlyReactiveProperty<double> Coin => _coin.ToReadOnlyReactiveProperty();
+    public ReadOnlyReactiveProperty<double> Coin => _coinReadOnly ??= _coin.ToReadOnlyReactiveProperty();
+    private ReadOnlyReactiveProperty<double> _coinReadOnly;
 
     [ShowInInspector]
     private readonly IntReactiveProperty _gem = new IntReactiveProperty(0);
-    public ReadOnlyReactiveProperty<int> Gem => _gem.ToReadOnlyReactiveProperty();
+    public ReadOnlyReactiveProperty<int> Gem => _gemReadOnly ??= _gem.ToReadOnlyReactiveProperty();
+    private ReadOnlyReactiveProperty<int> _gemReadOnly;
 
     [ShowInInspector]
     private readonly DoubleReactiveProperty _stock = new DoubleReactiveProperty(0);
-    public ReadOnlyReactiveProperty<double> Stock => _stock.ToReadOnlyReactiveProperty();
+    public ReadOnlyReactiveProperty<double> Stock => _stockReadOnly ??= _stock.ToReadOnlyReactiveProperty();
+    private ReadOnlyReactiveProperty<double> _stockReadOnly;
 
     /// <summary>
     /// お金を増やす/減らす

@@ -137,6 +137,7 @@ namespace UniRx
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source) => Rx.DistinctUntilChanged(source);
         public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext) => Rx.Do(source, onNext);
         public static IObservable<T> Take<T>(this IObservable<T> source, int count) => Rx.Take(source, count);
+        public static IObservable<T> TakeUntil<T, TOther>(this IObservable<T> source, IObservable<TOther> other) => Rx.TakeUntil(source, other);
         public static IObservable<T> SkipWhile<T>(this IObservable<T> source, Func<T, bool> predicate) => Rx.SkipWhile(source, predicate);
         public static IObservable<T> Merge<T>(params IObservable<T>[] sources) => Rx.Merge(sources);
 
