@@ -136,7 +136,7 @@ public class Ball : MonoBehaviour
 
         //下の方のエリアにはいると破壊
         this.OnTriggerEnter2DAsObservable()
-            .Where(other => other.CompareTag("DestroyArea"))
+            .Where(other => other.CompareTag(Tags.DestroyArea))
             .Subscribe(other =>
             {
                 _ballManager.Remove(this);
@@ -148,7 +148,7 @@ public class Ball : MonoBehaviour
 
         //ブロックにあたると、ダメージを与える
         this.OnCollisionEnter2DAsObservable()
-            .Where(other => other.gameObject.CompareTag("Block"))
+            .Where(other => other.gameObject.CompareTag(Tags.Block))
             .Do(_ => wallRefrectCount = 0)
             .Select(other => other.gameObject.GetComponent<Block>())
             .Subscribe(block =>
@@ -165,7 +165,7 @@ public class Ball : MonoBehaviour
         {
             //他のものにあたると、カウントする
             this.OnCollisionEnter2DAsObservable()
-                .Where(other => !other.gameObject.CompareTag("Block"))
+                .Where(other => !other.gameObject.CompareTag(Tags.Block))
                 .Do(_ => wallRefrectCount++)
                 .Where(_ => wallRefrectCount >= 3)
                 .Subscribe(_ =>
