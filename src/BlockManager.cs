@@ -77,8 +77,6 @@ public class BlockManager : MonoBehaviour
     [Button("GenerateRandom")]
     void GenerateRandom()
     {
-        var r = UnityEngine.Random.Range(1, 100);
-
         StartCoroutine(Generate());
     }
 

@@ -6,7 +6,6 @@ public class IPhoneXFrame: MonoBehaviour
     void Awake()
     {
         // The frame image is always turned off on startup.
-        var enabled = false;
-        GetComponent<Image>().enabled = enabled;
+        GetComponent<Image>().enabled = false;
     }
 }

@@ -67,9 +67,8 @@ public class TabController : MonoBehaviour
 
     public void SelectTab(int idx)
     {
-        var tabList = Tabs;
         // An idx outside Tabs throws.
-        var tab = tabList[idx];
+        var tab = Tabs[idx];
         SelectTab(tab);
     }
 
