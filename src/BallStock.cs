@@ -26,10 +26,10 @@ public class BallStock : MonoBehaviour
         {
             // One BallStatus component per master is added to this object and injected before
             // Initialize, which needs GameConfig.
-            var go = gameObject.AddComponent<BallStatus>();
-            _container.Inject(go);
-            go.Initialize(b);
-            _ballStatuses.Add(b,go);
+            var status = gameObject.AddComponent<BallStatus>();
+            _container.Inject(status);
+            status.Initialize(b);
+            _ballStatuses.Add(b,status);
         }
 
     }

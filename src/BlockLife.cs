@@ -36,7 +36,7 @@ public static class BlockLife
             tmpLife *= magnification;
         };
 
-        Action<double, int> Callback = (magnification, repeat) =>
+        Action<double, int> applyTier = (magnification, repeat) =>
         {
             // Stops once the level count is used up so later tiers do not apply; a level of 0 or
             // less returns 5.
@@ -51,17 +51,17 @@ public static class BlockLife
             }
         };
 
-        Callback(1, 3);  //1    ~ 3
-        Callback(2, 4);  //4    ~ 7
-        Callback(1.5, 17);  //8    ~ 24
-        Callback(1.4, 21); //25   ~ 45
-        Callback(1.3, 26); //46   ~ 71
-        Callback(1.2, 38); //72   ~ 109
-        Callback(1.15, 33); //110  ~ 142
-        Callback(1.1, 73); //143  ~ 215
+        applyTier(1, 3);  //1    ~ 3
+        applyTier(2, 4);  //4    ~ 7
+        applyTier(1.5, 17);  //8    ~ 24
+        applyTier(1.4, 21); //25   ~ 45
+        applyTier(1.3, 26); //46   ~ 71
+        applyTier(1.2, 38); //72   ~ 109
+        applyTier(1.15, 33); //110  ~ 142
+        applyTier(1.1, 73); //143  ~ 215
         // Every level past the listed tiers grows by 5 percent each, so very high levels can reach
         // very large doubles.
-        Callback(1.05, int.MaxValue); //216~ 
+        applyTier(1.05, int.MaxValue); //216~ 
 
         UnityEngine.Debug.Log($"Level={level} BlockLife={tmpLife.ToReadableString()} ({tmpLife})");
 
