@@ -1,4 +1,4 @@
-// One test a job (../shared/PLAN.md section 2), each run from the start with typed commands.
+// One test a job, each run from the start with typed commands.
 using System;
 using System.Linq;
 using UnityEngine;
